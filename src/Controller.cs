@@ -29,6 +29,7 @@ public class Controller : MonoBehaviour {
 			ShowOptions options = new ShowOptions();
 			options.resultCallback = OnResultAd;
 			if(Advertisement.IsReady("defaultZone")){
+				Advertisement.Show("defaultZone", options);
 			}
 		}
 
@@ -119,6 +120,7 @@ public class Controller : MonoBehaviour {
 	/// </summary>
 	public void Draw(bool cleared){
 		if(panelDraw) return;
+		if(!cleared) GlobalData.Instance.OnePlay = false;
 		
 		StartCoroutine(ShowResultPanel(cleared));
 	}
@@ -317,7 +319,8 @@ public class Controller : MonoBehaviour {
 	{
 		// The one-second delay keeps the result panel in the recording before it stops; failed
 		// runs keep recording.
-		yield return new WaitForSeconds(1.0f);
+		float stopTime = Time.realtimeSinceStartup + 1.0f;
+		while(Time.realtimeSinceStartup < stopTime) yield return null;
 		if(Everyplay.IsRecording() && cleared)
 			Everyplay.StopRecording();
 	}

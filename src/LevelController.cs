@@ -15,6 +15,7 @@ public class LevelController : MonoBehaviour {
 	{
 		// Without a saved key this reads 0, so a fresh run starts empty.
 		GlobalData.Instance.curGetItem = PlayerPrefs.GetInt( "GET_ITEMS" );
+		GlobalData.Instance.gameStart = true;
 	}
 	
 	// Update is called once per frame
