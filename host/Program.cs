@@ -52,11 +52,14 @@ public static class Program
 				break;
 			case "slide":
 				int space = arg.LastIndexOf(' ');
-				GameObject.Find(arg.Substring(0, space)).GetComponent<UISlider>().Slide(float.Parse(arg.Substring(space + 1)));
+				GameObject slider = space > 0 ? GameObject.Find(arg.Substring(0, space)) : null;
+				if (slider == null || slider.GetComponent<UISlider>() == null) Player.Log("nothing to slide at " + arg);
+				else slider.GetComponent<UISlider>().Slide(float.Parse(arg.Substring(space + 1)));
 				Player.Step();
 				break;
 			case "wait":
-				Player.Wait(float.Parse(arg));
+				float seconds;
+				if (float.TryParse(arg, out seconds)) Player.Wait(seconds);
 				break;
 			case "clear":
 			case "fail":
@@ -72,6 +75,12 @@ public static class Program
 				GlobalData.Instance.bossMode = GlobalData.Instance.BossDrawCheck = true;
 				PlayerPrefs.SetInt("GET_ITEMS", GlobalData.Instance.curGetItem);
 				Player.Step();
+				break;
+			case "prefs":
+			case "show":
+				break;
+			default:
+				Player.Log("unknown command: " + line);
 				break;
 		}
 	}

@@ -268,7 +268,9 @@ public class LevelTests : Play
 	public void ResultNextGoesToTheOpenedLevel()
 	{
 		Level(1, 2);
-		Run("clear", "wait 0.1", "click NextButton", "wait 5.1");
+		Run("clear", "wait 0.1", "click NextButton");
+		Assert.False(Everyplay.IsRecording());
+		Run("wait 5.1");
 		Assert.Equal("Stage01_Level003", Application.loadedLevelName);
 		Assert.Equal(1f, Time.timeScale);
 	}

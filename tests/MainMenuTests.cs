@@ -146,8 +146,8 @@ public class MainMenuTests : Play
 	{
 		Load("MainScene");
 		Run("click FaceBookButton", "click TwitterButton", "click CutSceneButton");
-		Assert.True(Logged("OpenURL https://m.facebook.com/"));
-		Assert.True(Logged("OpenURL https://twitter.com/"));
+		Assert.True(Logged("OpenURL https://m.facebook.com/ExampleGamePage"));
+		Assert.True(Logged("OpenURL https://twitter.com/ExampleGamePage"));
 		Assert.True(Logged("OpenURL https://www.youtube.com/watch?v=EXAMPLE_VIDEO"));
 	}
 
