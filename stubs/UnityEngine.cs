@@ -385,7 +385,7 @@ namespace UnityEngine
 		internal static string nextLevel;
 		internal static bool loading;
 		private static int frame;
-		private static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		private static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
 		/// <summary>Gives the action that builds a scene, or null for a name that is no scene.</summary>
 		public static Func<string, Action> scenes;
@@ -427,7 +427,8 @@ namespace UnityEngine
 		public static bool Click(string path)
 		{
 			GameObject go = GameObject.Find(path);
-			if (go == null || go.GetComponent<Collider>() == null || !go.GetComponent<Collider>().enabled) return false;
+			Collider collider = go == null ? null : go.GetComponent<Collider>();
+			if (collider == null || !collider.enabled) return false;
 			go.SendMessage("OnClick", null);
 			return true;
 		}
@@ -476,7 +477,8 @@ namespace UnityEngine
 			if (nextLevel != null) Load();
 		}
 
-		internal static IEnumerable<GameObject> All()
+		/// <summary>Every object in the world, active or not.</summary>
+		public static IEnumerable<GameObject> All()
 		{
 			return roots.ToArray().SelectMany(Tree);
 		}
@@ -529,7 +531,7 @@ namespace UnityEngine
 
 		internal static object Invoke(object target, string name, object arg)
 		{
-			string key = target.GetType().FullName + "." + name + "/" + (arg == null ? "" : arg.GetType().FullName);
+			var key = (target.GetType(), name, arg == null ? null : arg.GetType());
 			MethodInfo m;
 			if (!methods.TryGetValue(key, out m))
 			{

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -44,7 +43,7 @@ public abstract class Play : IDisposable
 	/// <summary>The object whose path ends so, active or not; null where there is none.</summary>
 	protected static GameObject Obj(string path)
 	{
-		return Player.Roots.SelectMany(Tree).FirstOrDefault(go => ("/" + Path(go)).EndsWith("/" + path));
+		return Player.All().FirstOrDefault(go => ("/" + Path(go)).EndsWith("/" + path));
 	}
 
 	protected static bool Active(string path) { return Obj(path) != null && Obj(path).activeInHierarchy; }
@@ -53,11 +52,6 @@ public abstract class Play : IDisposable
 	protected static int Pref(string key) { return PlayerPrefs.GetInt(key, -1); }
 	protected static bool Logged(string text) { return Player.log.Any(line => line.Contains(text)); }
 	protected static float CameraY(string name) { return GameObject.Find(name).GetComponent<CameraMove>().curPosY; }
-
-	private static IEnumerable<GameObject> Tree(GameObject go)
-	{
-		return new[] { go }.Concat(go.transform.Cast<Transform>().SelectMany(t => Tree(t.gameObject)));
-	}
 
 	private static string Path(GameObject go)
 	{
