@@ -389,6 +389,7 @@ public class Controller : MonoBehaviour {
 			Application.LoadLevel("VideoCutScene");
 		}else{
 			GlobalData.Instance.BossDrawCheck = false;
+			GlobalData.Instance.OnePlay = true;
 			
 			Time.timeScale = 1.0f;
 			
@@ -431,7 +432,7 @@ public class Controller : MonoBehaviour {
 		Destroy(everyplayWarning);
 		
 		if(!Everyplay.IsSingleCoreDevice()){
-			Everyplay.SetMetadata("level", string.Format("{0} - {1:00}", StageManager.Instance.stageNum, StageManager.Instance.levelNum));
+			Everyplay.SetMetadata("level", string.Format("{0} - {1:00}", reStage, reLevel));
 			Everyplay.SetMetadata("badass", GlobalData.Instance.OnePlay);
 			
 			Everyplay.PlayLastRecording();

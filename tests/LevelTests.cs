@@ -198,6 +198,9 @@ public class LevelTests : Play
 		Assert.True(Clickable("NextButton"));
 		Run("click NextButton");
 		Assert.Equal("Stage01_Level003", LoadManager.Instance.SceneName);
+		Run("wait 5.1", "clear", "wait 0.1");
+		Assert.Equal(1, Pref("ONETRY_1_3"));
+		Assert.Equal("Ui_LevelClear_OneTry", Sprite("BadAss/BadAssIcon"));
 	}
 
 	[Fact]
@@ -285,7 +288,7 @@ public class LevelTests : Play
 		Assert.True(Active("EveryPlay_Warning(Clone)"));
 		Run("click EveryPlay_Warning(Clone)/CloseButton");
 		Assert.Null(Obj("EveryPlay_Warning(Clone)"));
-		Assert.Equal(!Everyplay.IsSingleCoreDevice(), Logged("Everyplay: playing the last recording (level 1 - 03"));
+		Assert.Equal(!Everyplay.IsSingleCoreDevice(), Logged("Everyplay: playing the last recording (level 1 - 02"));
 	}
 
 	[Fact]
