@@ -260,7 +260,7 @@ public class Controller : MonoBehaviour {
 		// videoCountMax and an ad is tried.
 		if(GlobalData.Instance.videoCount <= 0){
 			GlobalData.Instance.videoCount = GlobalData.Instance.videoCountMax;
-			if(Advertisement.IsReady(GlobalData.Instance.skipVideoId)){
+			if(Advertisement.IsReady(GlobalData.Instance.nonSkipVideoId)){
 				Advertisement.Show(GlobalData.Instance.nonSkipVideoId, null);
 			}
 		}else{

@@ -40,13 +40,13 @@ public class LoadingController : MonoBehaviour {
 		UILabel loadingLabel = GameObject.Find("LoadingFont").GetComponent<UILabel>();
 		float count = 0;
 		int percent = 0;
-		// Percent must land exactly on 100. With loadingCnt 3, it reaches 100 at 300 frames. Any
+		// Percent stops at 100. With loadingCnt 3, it reaches 100 at 300 frames. Any
 		// non-positive loadingCnt means the loop never ends.
 		while(percent != 100)
 		{
 			yield return new WaitForEndOfFrame();
 			count += 1f;
-			percent = (int)(count / loadingCnt);
+			percent = Mathf.Min((int)(count / loadingCnt), 100);
 			loadingLabel.text = string.Format("Loading... {0:00}%",percent);
 		}
 		yield return new WaitForEndOfFrame();

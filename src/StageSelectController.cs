@@ -197,11 +197,11 @@ public class StageSelectController : MonoBehaviour {
         Animator anim = stageButton01.GetComponent<Animator>();
         anim.enabled = true;
         anim.Play("Chapter_BG_Animation");
-        // This reads LevelAllClear-1 when curIdx is 0, but that value is not used because chapter
-        // 0 opens without it.
+        // A later chapter opens when LevelAllClear for its own index is 1, as CameraScroll and
+        // OnStageButtonClicked read it. Chapter 0 opens without it.
         if (!lockEffect[curIdx])
         {
-            bool isLevelClear = PlayerPrefs.GetInt(string.Format("LevelAllClear{0}", curIdx - 1)) == 1;
+            bool isLevelClear = PlayerPrefs.GetInt(string.Format("LevelAllClear{0}", curIdx)) == 1;
             if (curIdx == 0)
             {
                 // The coroutine that opens the chapter is awaited, so isScrolling stays true until
@@ -213,6 +213,7 @@ public class StageSelectController : MonoBehaviour {
                 yield return StartCoroutine(OpenAnim());
             }
         }
+        isScrolling = false;
     }
 
     private IEnumerator OpenAnim()

@@ -358,6 +358,7 @@ namespace UnityEngine
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Clamp(int value, int min, int max) { return Math.Min(Math.Max(value, min), max); }
 		public static float Clamp01(float value) { return Math.Min(Math.Max(value, 0f), 1f); }
+		public static int Min(int a, int b) { return Math.Min(a, b); }
 	}
 
 	public static class Debug

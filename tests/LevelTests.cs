@@ -16,6 +16,10 @@ public class LevelTests : Play
 		Assert.Equal("Loading... 100%", GameObject.Find("LoadingFont").GetComponent<UILabel>().text);
 		Run("wait 0.1");
 		Assert.Equal("MainScene", Application.loadedLevelName);
+		Load("LoadingScene");
+		GameObject.Find("Loading").GetComponent<LoadingController>().loadingCnt = 0.3f;
+		Run("wait 1");
+		Assert.Equal("MainScene", Application.loadedLevelName);
 	}
 
 	[Fact]

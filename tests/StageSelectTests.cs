@@ -65,15 +65,21 @@ public class StageSelectTests : Play
 	}
 
 	[Theory]
-	[InlineData(0, false)]
-	[InlineData(1, true)]
-	public void LaterChapterNeedsThePreviousOneCleared(int cleared, bool opens)
+	[InlineData(0, false, false)]
+	[InlineData(1, true, false)]
+	[InlineData(0, false, true)]
+	[InlineData(1, true, true)]
+	public void LaterChapterNeedsThePreviousOneCleared(int cleared, bool opens, bool resumed)
 	{
 		PlayerPrefs.SetInt("LevelAllClear1", cleared);
+		GlobalData.Instance.curStageIdx = resumed ? 1 : 0;
 		Chapters();
-		Run("swipe down", "wait 8", "click StageButton02/StartButton");
+		if (!resumed) Run("swipe down", "wait 8");
+		Run("click StageButton02/StartButton");
 		Assert.Equal(opens, Active("LevelPanel"));
 		Assert.Equal(opens ? 2 : 1, StageManager.Instance.stageNum);
+		Run("swipe down", "wait 6");
+		Assert.Equal(opens ? 0f : 1600f, CameraY("Camera"));
 	}
 
 	[Theory]
