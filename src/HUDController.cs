@@ -126,10 +126,10 @@ public class HUDController : MonoBehaviour {
 		if(pausePanel == null)
 		{
 			
-			MotionBlur mBlur = GameObject.Find("Main Camera").GetComponent<MotionBlur>() as MotionBlur;
+			MotionBlur mBlur = GameObject.Find("Main Camera").GetComponent<MotionBlur>();
 			mBlur.extraBlur = true;
 
-			CC_Vibrance vibrance = GameObject.Find("Main Camera").GetComponent<CC_Vibrance>() as CC_Vibrance;
+			CC_Vibrance vibrance = GameObject.Find("Main Camera").GetComponent<CC_Vibrance>();
 			vibrance.enabled = true;
 			
 			pausePanel = GameObject.Instantiate(Resources.Load("Prefabs/Important/PausePanel")) as GameObject;
@@ -137,10 +137,10 @@ public class HUDController : MonoBehaviour {
 			pausePanel.transform.localPosition = new Vector3(0f,0f,-100f);
 			pausePanel.transform.localScale = Vector3.one;
 			
-			Transform tr = pausePanel.transform.FindChild("Buttons") as Transform;
-			backButton = tr.FindChild("BackButton").gameObject as GameObject;
-			optionButton = tr.FindChild("OptionButton").gameObject as GameObject;
-			resumeButton = pausePanel.transform.FindChild("ResumeButton").gameObject as GameObject;
+			Transform tr = pausePanel.transform.FindChild("Buttons");
+			backButton = tr.FindChild("BackButton").gameObject;
+			optionButton = tr.FindChild("OptionButton").gameObject;
+			resumeButton = pausePanel.transform.FindChild("ResumeButton").gameObject;
 			
 			UIButtonMessage mainButton = tr.FindChild("MainButton").GetComponent<UIButtonMessage>();
 			UIButtonMessage optionMessage = tr.FindChild("OptionButton").GetComponent<UIButtonMessage>();
@@ -186,10 +186,10 @@ public class HUDController : MonoBehaviour {
 		if(pausePanel != null)
 		{
 			
-			MotionBlur mBlur = GameObject.Find("Main Camera").GetComponent<MotionBlur>() as MotionBlur;
+			MotionBlur mBlur = GameObject.Find("Main Camera").GetComponent<MotionBlur>();
 			mBlur.extraBlur = false;
 
-			CC_Vibrance vibrance = GameObject.Find("Main Camera").GetComponent<CC_Vibrance>() as CC_Vibrance;
+			CC_Vibrance vibrance = GameObject.Find("Main Camera").GetComponent<CC_Vibrance>();
 			vibrance.enabled = false;
 			
 			
@@ -222,7 +222,7 @@ public class HUDController : MonoBehaviour {
 	{
 		// Bottom buttons are re-enabled before the option panel is destroyed.
 		BottomButtonLock(true);
-		GameObject obj = pausePanel.transform.FindChild("PAUSE_Label").gameObject as GameObject;
+		GameObject obj = pausePanel.transform.FindChild("PAUSE_Label").gameObject;
 		NGUITools.SetActive(obj,true);
 		
 		Destroy(optionPanel);
@@ -238,7 +238,7 @@ public class HUDController : MonoBehaviour {
 			return;
 		}
 	
-		GameObject obj = pausePanel.transform.FindChild("PAUSE_Label").gameObject as GameObject;
+		GameObject obj = pausePanel.transform.FindChild("PAUSE_Label").gameObject;
 		NGUITools.SetActive(obj,false);
 		
 		NGUITools.SetActive(resumeButton,false);
@@ -256,7 +256,7 @@ public class HUDController : MonoBehaviour {
 		rateUs.target = this.gameObject;
 		rateUs.functionName = "OnRateUsButtonClick";
 		
-		Transform baseSprite = optionPanel.transform.FindChild("SoundController") as Transform;
+		Transform baseSprite = optionPanel.transform.FindChild("SoundController");
 		seOnOff = baseSprite.FindChild("FX").FindChild("FxOff").GetComponent<UISprite>();
 		bgmOnOff = baseSprite.FindChild("Music").FindChild("BgmOn").GetComponent<UISprite>();
 		
@@ -313,20 +313,20 @@ public class HUDController : MonoBehaviour {
 		// Cleared before the exit confirmation appears, even if the player then backs out.
 		GlobalData.Instance.BossDrawCheck = false;
 		
-		GameObject obj = pausePanel.transform.FindChild("ExitPanel").gameObject as GameObject;
+		GameObject obj = pausePanel.transform.FindChild("ExitPanel").gameObject;
 		NGUITools.SetActive(obj,true);
-		TweenScale ts = obj.GetComponent<TweenScale>() as TweenScale;
+		TweenScale ts = obj.GetComponent<TweenScale>();
 		// Reset rewinds the scale tween so the popup animates again on every open.
 		ts.Reset();
 		ts.enabled = true;
 		
 		
-		GameObject yesButton = obj.transform.FindChild("ExitButton").gameObject as GameObject;
-		UIButtonMessage ytarget =yesButton.GetComponent<UIButtonMessage>() as UIButtonMessage;
+		GameObject yesButton = obj.transform.FindChild("ExitButton").gameObject;
+		UIButtonMessage ytarget =yesButton.GetComponent<UIButtonMessage>();
 		ytarget.target = this.gameObject;
 		ytarget.functionName = "OnExitConfirmButtonClick";
 		
-		UIButtonMessage target =obj.transform.FindChild("BackButton").GetComponent<UIButtonMessage>() as UIButtonMessage;
+		UIButtonMessage target =obj.transform.FindChild("BackButton").GetComponent<UIButtonMessage>();
 		target.target = this.gameObject;
 		target.functionName = "OnExitConfirmNoButtonClick";
 		
@@ -349,12 +349,12 @@ public class HUDController : MonoBehaviour {
 	void BottomButtonLock(bool b)
 	{
 		
-		Transform ts = pausePanel.transform.FindChild("Buttons") as Transform;
+		Transform ts = pausePanel.transform.FindChild("Buttons");
 		Transform[] thePanels = { ts.FindChild("MainButton"), ts.FindChild("OptionButton"), ts.FindChild("RetryButton") };
 		
 		for( int i =0; i < thePanels.Length; i++)
 		{
-			UIButton btn = thePanels[i].GetComponent<UIButton>() as UIButton;
+			UIButton btn = thePanels[i].GetComponent<UIButton>();
 			// The component is disabled and re-enabled around the collider change, which makes
 			// UIButton run its enable logic again with the new collider state.
 			btn.enabled = false;
@@ -380,7 +380,7 @@ public class HUDController : MonoBehaviour {
 	IEnumerator StartEffect2()
 	{
 		GameObject hud=GameObject.Find("RelicHud");
-		GameObject spriteBack = hud.transform.FindChild("SpriteBack").gameObject as GameObject;
+		GameObject spriteBack = hud.transform.FindChild("SpriteBack").gameObject;
 		
 		Level stageData = StageRelic.Instance.GetLevel(StageManager.Instance.stageNum, StageManager.Instance.levelNum);
 		
@@ -399,7 +399,7 @@ public class HUDController : MonoBehaviour {
 	
 	void OnExitConfirmNoButtonClick()
 	{
-		GameObject obj = pausePanel.transform.FindChild("ExitPanel").gameObject as GameObject;
+		GameObject obj = pausePanel.transform.FindChild("ExitPanel").gameObject;
 		NGUITools.SetActive(obj,false);
 		NGUITools.SetActive(resumeButton,true);
 		
@@ -420,20 +420,20 @@ public class HUDController : MonoBehaviour {
 	void OnPauseRetryButtonClicked()
 	{
 		
-		GameObject obj = pausePanel.transform.FindChild("RestartPanel").gameObject as GameObject;
+		GameObject obj = pausePanel.transform.FindChild("RestartPanel").gameObject;
 		NGUITools.SetActive(obj,true);
 		NGUITools.SetActive(resumeButton,false);
-		TweenScale ts = obj.GetComponent<TweenScale>() as TweenScale;
+		TweenScale ts = obj.GetComponent<TweenScale>();
 		ts.Reset();
 		ts.enabled = true;
 		
-		GameObject noButton = obj.transform.FindChild("NoButton").gameObject as GameObject;
-		UIButtonMessage target =noButton.GetComponent<UIButtonMessage>() as UIButtonMessage;
+		GameObject noButton = obj.transform.FindChild("NoButton").gameObject;
+		UIButtonMessage target =noButton.GetComponent<UIButtonMessage>();
 		target.target = this.gameObject;
 		target.functionName = "OnRetryNoButtonClick";
 		
-		GameObject yesButton = obj.transform.FindChild("YesButton").gameObject as GameObject;
-		UIButtonMessage ytarget =yesButton.GetComponent<UIButtonMessage>() as UIButtonMessage;
+		GameObject yesButton = obj.transform.FindChild("YesButton").gameObject;
+		UIButtonMessage ytarget =yesButton.GetComponent<UIButtonMessage>();
 		ytarget.target = this.gameObject;
 		ytarget.functionName = "OnRetryConfirmButtonClick";
 		
@@ -443,7 +443,7 @@ public class HUDController : MonoBehaviour {
 	
 	void OnRetryNoButtonClick()
 	{
-		GameObject obj = pausePanel.transform.FindChild("RestartPanel").gameObject as GameObject;
+		GameObject obj = pausePanel.transform.FindChild("RestartPanel").gameObject;
 		NGUITools.SetActive(obj,false);
 		NGUITools.SetActive(resumeButton,true);
 		
