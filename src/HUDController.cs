@@ -256,12 +256,12 @@ public class HUDController : MonoBehaviour {
 		rateUs.target = this.gameObject;
 		rateUs.functionName = "OnRateUsButtonClick";
 		
-		Transform baseSprite = optionPanel.transform.FindChild("SoundController");
-		seOnOff = baseSprite.FindChild("FX").FindChild("FxOff").GetComponent<UISprite>();
-		bgmOnOff = baseSprite.FindChild("Music").FindChild("BgmOn").GetComponent<UISprite>();
+		Transform soundController = optionPanel.transform.FindChild("SoundController");
+		seOnOff = soundController.FindChild("FX").FindChild("FxOff").GetComponent<UISprite>();
+		bgmOnOff = soundController.FindChild("Music").FindChild("BgmOn").GetComponent<UISprite>();
 		
-		UIButtonMessage fxOnOff = baseSprite.FindChild("FX").GetComponent<UIButtonMessage>();
-		UIButtonMessage bgmOnOffBtn = baseSprite.FindChild("Music").GetComponent<UIButtonMessage>();
+		UIButtonMessage fxOnOff = soundController.FindChild("FX").GetComponent<UIButtonMessage>();
+		UIButtonMessage bgmOnOffBtn = soundController.FindChild("Music").GetComponent<UIButtonMessage>();
 		fxOnOff.target = this.gameObject;
 		fxOnOff.functionName = "OnFXButtonClick";
 		bgmOnOffBtn.target = this.gameObject;
@@ -349,12 +349,12 @@ public class HUDController : MonoBehaviour {
 	void BottomButtonLock(bool b)
 	{
 		
-		Transform ts = pausePanel.transform.FindChild("Buttons");
-		Transform[] thePanels = { ts.FindChild("MainButton"), ts.FindChild("OptionButton"), ts.FindChild("RetryButton") };
+		Transform tr = pausePanel.transform.FindChild("Buttons");
+		Transform[] buttons = { tr.FindChild("MainButton"), tr.FindChild("OptionButton"), tr.FindChild("RetryButton") };
 		
-		for( int i =0; i < thePanels.Length; i++)
+		for( int i =0; i < buttons.Length; i++)
 		{
-			UIButton btn = thePanels[i].GetComponent<UIButton>();
+			UIButton btn = buttons[i].GetComponent<UIButton>();
 			// The component is disabled and re-enabled around the collider change, which makes
 			// UIButton run its enable logic again with the new collider state.
 			btn.enabled = false;

@@ -776,10 +776,10 @@ public class StageSelectController : MonoBehaviour {
             else
             {
                 //5 이상
-                int remainder = relicCount > 5 ? 5 : relicCount;
-                int temp2 = relicCount > 5 ? relicCount - 5 : 0;
-                sprite2.spriteName = string.Format("UI_Num{0:00}_{1:00}", 5, remainder);
-                sprite1.spriteName = string.Format("UI_Num{0:00}_{1:00}", relicMax - 5, temp2);
+                int firstFiveCount = relicCount > 5 ? 5 : relicCount;
+                int overFiveCount = relicCount > 5 ? relicCount - 5 : 0;
+                sprite2.spriteName = string.Format("UI_Num{0:00}_{1:00}", 5, firstFiveCount);
+                sprite1.spriteName = string.Format("UI_Num{0:00}_{1:00}", relicMax - 5, overFiveCount);
                 sprite1.MakePixelPerfect();
             }
 
@@ -794,10 +794,10 @@ public class StageSelectController : MonoBehaviour {
         UISprite text1 = trBad.FindChild("BadAssText").GetComponent<UISprite>();
         // A value of 1 means the level was cleared in one try. Any other value shows the off
         // sprites.
-        int check1 = PlayerPrefs.GetInt(string.Format("ONETRY_{0}_{1}", stageID, selectedLevel), 0);
+        int oneTryCheck = PlayerPrefs.GetInt(string.Format("ONETRY_{0}_{1}", stageID, selectedLevel), 0);
 
-        icon1.spriteName = check1 == 1 ? "Ui_LevelClear_OneTry" : "Ui_LevelClear_OneTryOff";
-        text1.spriteName = check1 == 1 ? "UI_Text_BadAssOn" : "UI_Text_BadAssOff";
+        icon1.spriteName = oneTryCheck == 1 ? "Ui_LevelClear_OneTry" : "Ui_LevelClear_OneTryOff";
+        text1.spriteName = oneTryCheck == 1 ? "UI_Text_BadAssOn" : "UI_Text_BadAssOff";
 
         Transform trCaution = levelPlayConfirm.transform.FindChild("Caution");
         UISprite icon2 = trCaution.FindChild("CautionIcon").GetComponent<UISprite>();
